@@ -1,0 +1,7 @@
+public enum CameraState
+{
+    Gameplay,
+    Village,
+    Climbing,
+    Fixed
+}

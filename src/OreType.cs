@@ -1,0 +1,5 @@
+public enum OreType
+{
+    Iron,
+    Diamond
+}

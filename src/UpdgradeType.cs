@@ -1,0 +1,5 @@
+public enum UpdgradeType
+{
+    IronPickaxe,
+    DiamondPickaxe
+}
