@@ -4,7 +4,7 @@ public class MusicManager : MonoBehaviour
 {
     [SerializeField] private AudioSource m_ShopMusic;
     [SerializeField] private int m_BassBins = 4;
-    [SerializeField] private float m_BassScale = 0.1f;
+    [SerializeField] private float m_BassScale = 0.5f;
 
     private float[] m_Spectrum = new float[256];
 
