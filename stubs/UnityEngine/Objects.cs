@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public bool activeInHierarchy => m_Active && (!transform.m_Parent || transform.m_Parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => m_Active && (!transform.m_Parent || transform.m_Parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => m_Active = value;
 
