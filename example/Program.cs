@@ -21,7 +21,7 @@ Engine.Run(2f);
 Log($"camera follows the player at {camera.position}, rotation {camera.eulerAngles}");
 
 Blow(scene.Mole.gameObject);
-Engine.Run(0.6f);
+Engine.Run(0.3f);
 Log($"blow on the hidden mole: hit flash {moleMaterial.GetFloat("_HitEffectBlend")}, sombrero at {scene.Sombrero.transform.position}, " +
     $"explosion gone: {!UnityEngine.Object.FindObjectOfType<PlayerExplosion>()}");
 Blow(scene.Crate);
@@ -52,6 +52,7 @@ body.position = new Vector3(5.2f, 0f, 0f);
 Engine.Run(0.1f);
 Log($"mole risen again; the player touches it and is pushed: {body.velocity}");
 body.velocity = Vector3.zero;
+Engine.Run(0.3f);
 
 for (int blow = 1; scene.Mole && !(moleMaterial.GetFloat("_FadeAmount") > 0f); blow++)
 {
@@ -60,8 +61,8 @@ for (int blow = 1; scene.Mole && !(moleMaterial.GetFloat("_FadeAmount") > 0f); b
     Engine.Step();
     Log($"blow {blow}: time scale {Time.timeScale} (quick pause)");
     Engine.Run(0.15f);
-    Log($"camera shaken by {Vector3.Distance(camera.position, rest):F2}, hit flash {moleMaterial.GetFloat("_HitEffectBlend"):F2}, " +
-        $"sombrero at {scene.Sombrero.transform.position}");
+    Log($"camera shakes from {rest} to {camera.position}, hit flash {moleMaterial.GetFloat("_HitEffectBlend"):F2}, " +
+        $"fade {moleMaterial.GetFloat("_FadeAmount"):F2}, sombrero at {scene.Sombrero.transform.position}");
     Engine.Run(0.5f);
 }
 RunUntil(() => !scene.Mole);
@@ -109,7 +110,7 @@ vfx.AddOreLootEffect(rock, OreType.Diamond);
 OreLootVfx loot = UnityEngine.Object.FindObjectOfType<OreLootVfx>();
 Engine.Run(0.5f);
 Log($"ore loot shows {loot.GetComponent<SpriteRenderer>().sprite.name}, risen to {loot.transform.position}");
-Engine.Run(0.6f);
+Engine.Run(0.3f);
 Log($"ore loot gone after its duration: {!loot}");
 
 scene.Camera.SetFixedPosition(new Vector3(0f, 10f, -10f), Quaternion.Euler(45f, 0f, 0f));
