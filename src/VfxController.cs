@@ -222,7 +222,7 @@ public class VfxController : MonoBehaviour
                 SoundController.Instance.PlaySound(m_SoundHitPlayer, source, m_V_SoundHitPlayer);
             }
 
-            Instantiate(m_VfxHitPlayer, source.transform.position + Vector3.up, Quaternion.identity);
+            if (source) Instantiate(m_VfxHitPlayer, source.transform.position + Vector3.up, Quaternion.identity);
             StartCoroutine(HitPlayerCoroutine());
         }
     }
