@@ -76,7 +76,7 @@ public class EnemyMoleProjectile : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if (other.gameObject.CompareTag("Player"))
+		if (!m_IsDestroyed && other.gameObject.CompareTag("Player"))
 		{
 			Vector3 pushDir = other.gameObject.transform.position - transform.position;
 			// The push vector is not normalized, so the hit strength grows with the distance
