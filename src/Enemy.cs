@@ -58,6 +58,11 @@ public class Enemy : MovableEntity, IDestructible
         transform.rotation = Quaternion.identity;
     }
 
+    protected virtual void OnDestroy()
+    {
+        Destroy(m_Material);
+    }
+
     protected virtual void Update()
     {
         if (!m_IsDying)

@@ -59,6 +59,12 @@ public class EnemyMole : Enemy
         m_Animator = GetComponentInChildren<Animator>();
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        Destroy(m_SombreroMaterial);
+    }
+
     private void FixedUpdate()
     {
         if (m_IsGoingUp)

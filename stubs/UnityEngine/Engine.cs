@@ -264,6 +264,7 @@ namespace UnityEngine
             {
                 foreach (GameObject g in gameObject.Hierarchy().ToList())
                 {
+                    if (g.activeInHierarchy) g.m_Components.ToList().ForEach(c => Send(c, "OnDestroy"));
                     g.m_Destroyed = true;
                     g.m_Components.ForEach(c => c.m_Destroyed = true);
                     s_Objects.Remove(g);

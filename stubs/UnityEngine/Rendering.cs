@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public class Material
+    public class Material : Object
     {
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
