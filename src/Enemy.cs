@@ -111,7 +111,7 @@ public class Enemy : MovableEntity, IDestructible
     /// is split around the money roll. With extra 1 and a 0.5 s fade, waitTime is 1: 0.5 s, roll,
     /// 0.5 s.
     /// </summary>
-    protected IEnumerator DyingCoroutine(float m_additionalDelay = 0f)
+    protected IEnumerator DyingCoroutine(float additionalDelay = 0f)
     {
         float fade = 0;
         float t = 0;
@@ -130,7 +130,7 @@ public class Enemy : MovableEntity, IDestructible
             yield return 0;
         }
 
-        float waitTime = m_DestroyDelay + m_additionalDelay - t;
+        float waitTime = m_DestroyDelay + additionalDelay - t;
 
         if(waitTime > 0f)
         {
