@@ -217,7 +217,7 @@ public class CameraController : MonoBehaviour
         {
             // Random point within radius 1 scaled by the amount, so at most 0.7 units at the
             // default.
-            Vector3 shakeOffset = (Vector3) (UnityEngine.Random.insideUnitCircle * shakeAmount);
+            Vector3 shakeOffset = UnityEngine.Random.insideUnitCircle * shakeAmount;
             shakeOffset.z = 0;
 
             // Added after damping, so the next step damps from the shaken position.
