@@ -81,7 +81,7 @@ public class EnemyMoleProjectile : MonoBehaviour
 			Vector3 pushDir = other.gameObject.transform.position - transform.position;
 			// The push vector is not normalized, so the hit strength grows with the distance
 			// between the two centers at the moment of contact.
-			Player.Instance.GetHit((pushDir) * m_ProjectilePushForce);
+			Player.Instance.GetHit(pushDir * m_ProjectilePushForce);
 			KillProjectile();
 			return;
 		}
