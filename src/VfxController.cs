@@ -108,8 +108,7 @@ public class VfxController : MonoBehaviour
 
         for(int i = 0; i < m_GhostNumber; i++)
         {
-            GameObject gameObject = Instantiate(m_VfxGhost.gameObject, transform.position + Vector3.up, Quaternion.identity);
-            m_Ghosts[i] = gameObject.GetComponent<GhostImage>();
+            m_Ghosts[i] = Instantiate(m_VfxGhost.gameObject, transform.position + Vector3.up, Quaternion.identity).GetComponent<GhostImage>();
         }
     }
 
